@@ -14,6 +14,11 @@ namespace Duplicate_File_Lord.Classes
 
         public string url = "";
 
+        /// <summary>
+        /// Address of the PAD feed that Update reads.
+        /// </summary>
+        public string padUrl = "http://heanet.dl.sourceforge.net/project/duplicatefilelo/PAD/DuplicateFileLord_PAD.xml";
+
         private Logger log = new Logger();
 
         #region Variables, Objects and Strings
@@ -46,7 +51,7 @@ namespace Duplicate_File_Lord.Classes
             try
             {
                 XmlTextReader reader = null;
-                string temp = "http://heanet.dl.sourceforge.net/project/duplicatefilelo/PAD/DuplicateFileLord_PAD.xml";
+                string temp = padUrl;
                 reader = new XmlTextReader(temp);
                 // Ignoring the DTD lets the feed be read without processing its declaration.
                 reader.DtdProcessing = DtdProcessing.Ignore;
