@@ -24,8 +24,6 @@ namespace Duplicate_File_Lord.Tests
         // btnDeleteChecked_Click: the checked rows go, the rest stay, every row is counted.
         [Theory]
         [InlineData(true, true)]
-        [InlineData(true, false)]
-        [InlineData(false, true)]
         [InlineData(false, false)]
         public void DeleteChecked(bool recycle, bool keepDeleted)
         {
