@@ -55,7 +55,7 @@ namespace Duplicate_File_Lord.Classes
             {
                 if (bw.CancellationPending)
                 {
-                    return;
+                    break;
                 }
 
                 FileDup fd = fldup[i];
@@ -75,9 +75,6 @@ namespace Duplicate_File_Lord.Classes
                         if (appdata.keepDeleted)
                         {
                             DeletedHstr.Add(fd.ADuplicate3Name + "?" + fd.ADuplicate4Length + "?" + fd.ADuplicate5LastWrt + "?" + fd.ADuplicate6FullName + "?" + DateTime.Now);
-
-                            appdata.DeletedHistory = DeletedHstr;
-                            app.SerializeToXMLSingle(appdata, app.output);
                         }
                     }
                     catch (Exception ex)
@@ -86,6 +83,13 @@ namespace Duplicate_File_Lord.Classes
                     }
                 }
                 cntr++;
+            }
+
+            // The records of the files deleted so far are saved once, also after a cancel.
+            if (appdata.keepDeleted)
+            {
+                appdata.DeletedHistory = DeletedHstr;
+                app.SerializeToXMLSingle(appdata, app.output);
             }
         }
 
