@@ -16,14 +16,13 @@ namespace Duplicate_File_Lord.Tests
         }
 
         // btnStart_Click: BWList lists the tree, BWCheck groups the lists, Methods sizes the copies.
-        static BWCheck Scan(string root, bool filenameCheck)
+        static BWCheck Scan(BWCheck bw1, string root, bool filenameCheck)
         {
             BWList bwl = new BWList();
             Helpers.Run(() => bwl.Start("*.*", 0, root), () => bwl.completed);
             Assert.Equal(7, bwl.ScannedFileNames.Count);
             Assert.Equal(7, bwl.ScannedFileFullNames.Count);
 
-            BWCheck bw1 = new BWCheck();
             bw1.ScannedFileFullNames = bwl.ScannedFileFullNames;
             bw1.ScannedFileLastTime = bwl.ScannedFileLastTime;
             bw1.ScannedFileLength = bwl.ScannedFileLength;
@@ -46,34 +45,37 @@ namespace Duplicate_File_Lord.Tests
             string d = Helpers.WriteFile(root, "s5/n2/n3/d.txt", "abc");
 
             // Same name and length: the three a.txt; the two b.txt differ in length.
-            BWCheck byName = Scan(root, true);
+            BWCheck byName = Scan(new BWCheck(), root, true);
             Assert.Equal(new[] { new[] { a0, a1, a2 }.OrderBy(p => p).ToArray() }, Groups(byName.DuplicatesFileNames));
             Assert.Equal(10, byName.tmpsize);
             Assert.Equal("10 B", new Methods().FileSize(byName.tmpsize));
 
-            // Names ignored: equal lengths group, whatever the names.
-            BWCheck byLength = Scan(root, false);
+            // Names ignored: equal lengths group, whatever the names. Started again on the same
+            // worker, the caller waits for this run, not the last one.
+            BWCheck byLength = Scan(byName, root, false);
             Assert.Equal(new[] { new[] { a0, a1, a2 }.OrderBy(p => p).ToArray(), new[] { c, d }.OrderBy(p => p).ToArray() }.OrderBy(g => g[0]).ToArray(),
                 Groups(byLength.DuplicatesFileNames));
             Assert.Equal(13, byLength.tmpsize);
         }
 
         [Theory]
-        [InlineData(true, true, new[] { "/x/0", "/x/1" }, 10)]
-        [InlineData(true, false, new[] { "/x/0", "/x/1", "/x/2" }, 20)]
-        [InlineData(false, true, new[] { "/x/0", "/x/1", "/x/3" }, 30)]
-        [InlineData(false, false, new[] { "/x/0", "/x/1", "/x/2", "/x/3" }, 40)]
-        public void CompareRulesFollowLengthAndTimeChecks(bool lengthCheck, bool lastWriteTimeCheck, string[] group, long tmpsize)
+        [InlineData(true, true, "0 1", 10)]
+        [InlineData(true, false, "0 1 2|3 5", 40)]
+        [InlineData(false, true, "0 1 3|2 5", 50)]
+        [InlineData(false, false, "0 1 2 3 5", 60)]
+        public void CompareRulesFollowLengthAndTimeChecks(bool lengthCheck, bool lastWriteTimeCheck, string groups, long tmpsize)
         {
             BWCheck check = new BWCheck();
             check.appdata = new AppData { filenameCheck = true, lengthCheck = lengthCheck, lastWriteTimeCheck = lastWriteTimeCheck };
+            // Sorted, the T2 entry "2" sits between T1 entries, so the time rule must still group it with "5".
             string[][] files =
             {
-                new[] { "f.txt", "10", "T1", "/x/0" },
-                new[] { "f.txt", "10", "T1", "/x/1" },
-                new[] { "f.txt", "10", "T2", "/x/2" },
-                new[] { "f.txt", "20", "T1", "/x/3" },
-                new[] { "g.txt", "10", "T1", "/x/4" },
+                new[] { "f.txt", "10", "T1", "0" },
+                new[] { "f.txt", "10", "T1", "1" },
+                new[] { "f.txt", "10", "T2", "2" },
+                new[] { "f.txt", "20", "T1", "3" },
+                new[] { "f.txt", "20", "T2", "5" },
+                new[] { "g.txt", "10", "T1", "4" },
             };
             foreach (string[] f in files)
             {
@@ -85,7 +87,7 @@ namespace Duplicate_File_Lord.Tests
 
             check.CalculDups();
 
-            Assert.Equal(new[] { group }, Groups(check.DuplicatesFileNames));
+            Assert.Equal(groups, string.Join("|", Groups(check.DuplicatesFileNames).Select(g => string.Join(" ", g))));
             Assert.Equal(tmpsize, check.tmpsize);
         }
     }

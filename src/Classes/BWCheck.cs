@@ -47,8 +47,10 @@ namespace Duplicate_File_Lord.Classes
 
         public void Start()
         {
-            // Reset here, because the sums below only ever add to it.
+            // Reset here, because the sums below only ever add to it. completed is reset before
+            // the worker runs, so a caller polling it does not see the previous run's result.
             tmpsize = 0;
+            completed = false;
 
             bw = new BackgroundWorker();
             bw.WorkerReportsProgress = true;
@@ -136,7 +138,11 @@ namespace Duplicate_File_Lord.Classes
                                     {
                                         duplicatesFiles.Add(finalFiles[j].ToString());
                                         tmpsize += long.Parse(y[1]);
-                                        i = j;
+                                        // Equal times need not be neighbours, so the match is moved
+                                        // up behind the group. The files it passed stay unvisited
+                                        // and start their own groups.
+                                        finalFiles.Insert(++i, finalFiles[j]);
+                                        finalFiles.RemoveAt(j + 1);
                                     }
                                 }
                                 else if ((lengthCheck) && (!lastWriteTimeCheck)) // Need only Files with same lenth to check
