@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using Duplicate_File_Lord.Data;
 using Xunit;
@@ -17,6 +18,7 @@ namespace Duplicate_File_Lord.Tests
                 LatestFolder = @"C:\Photos",
                 keepDeleted = true,
                 lengthCheck = false,
+                Clr = Color.Red,
                 HistoryFolders = new ArrayList { @"C:\Photos", @"D:\Music" },
                 DeletedHistory = new ArrayList { "a.txt?5?T?C:\\a.txt?D" }
             };
@@ -27,6 +29,7 @@ namespace Duplicate_File_Lord.Tests
             Assert.Equal(@"C:\Photos", loaded.LatestFolder);
             Assert.True(loaded.keepDeleted);
             Assert.False(loaded.lengthCheck);
+            Assert.Equal(Color.Red, loaded.Clr);
             Assert.Equal(saved.HistoryFolders, loaded.HistoryFolders);
             Assert.Equal(saved.DeletedHistory, loaded.DeletedHistory);
         }

@@ -105,10 +105,11 @@ namespace Duplicate_File_Lord.Data
         /// </summary>
         public AppData DeserializeFromXMLSingle(string outfile)
         {
+            TextReader reader = null;
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(AppData));
-                TextReader reader = new StreamReader(outfile);
+                reader = new StreamReader(outfile);
 
                 AppData dta;
                 dta = (AppData)xmlSerializer.Deserialize(reader);
@@ -121,6 +122,11 @@ namespace Duplicate_File_Lord.Data
             {
                 log.AppendLog("ApplicationData/DeserializeFromXMLSingle" + ex.Message);
                 return null;
+            }
+            finally
+            {
+                // Also closed when the file cannot be parsed, so a later save can write it.
+                if (reader != null) reader.Close();
             }
         }
     }
@@ -149,8 +155,19 @@ namespace Duplicate_File_Lord.Data
         [XmlElement("DeletedHistory")]
         public ArrayList DeletedHistory { get; set; }
 
-        [XmlElement("Clr")]
+        [XmlIgnore]
         public System.Drawing.Color Clr { get; set; }
+
+        /// <summary>
+        /// Color has no settable properties for the serializer, so Clr is stored as its HTML text.
+        /// An empty element reads back as Color.Empty.
+        /// </summary>
+        [XmlElement("Clr")]
+        public string ClrHtml
+        {
+            get { return ColorTranslator.ToHtml(Clr); }
+            set { Clr = ColorTranslator.FromHtml(value); }
+        }
 
         [XmlElement("LatestFolder")]
         public string LatestFolder { get; set; }
