@@ -38,6 +38,7 @@ namespace Duplicate_File_Lord.Classes
         {
             fltr = filter;
             src = source;
+            completed = false;
             bw = new BackgroundWorker();
             bw.WorkerReportsProgress = true;
             bw.WorkerSupportsCancellation = true;
@@ -85,11 +86,13 @@ namespace Duplicate_File_Lord.Classes
                 }
                 catch (Exception exInners)
                 {
+                    // Else rgfolders would still hold the parent's list, and this folder would be
+                    // entered again and again.
+                    rgfolders = null;
                     log.AppendLog(exInners.Message);
                 }
 
-                // If GetDirectories threw, rgfolders still holds whatever an earlier call left
-                // there, or null. A null is caught by the outer handler.
+                // If GetDirectories threw, rgfolders is null. The outer handler catches that.
                 foreach (DirectoryInfo d in rgfolders)
                 {
                     GetFoldersFiles(d.FullName); //Recursive execution
@@ -217,14 +220,10 @@ namespace Duplicate_File_Lord.Classes
 
                 //  Wait for the threads to finish 
 
-                if (bw.CancellationPending == true)
-                {
-                    return;
-                }
-
                 // Busy-waits until all four threads of this batch have ended before the next batch
                 // overwrites src1 to src4 and the per-thread lists. A thread that was never
-                // started reports IsAlive as false, so its wait ends at once.
+                // started reports IsAlive as false, so its wait ends at once. A cancel is also
+                // waited for, so no thread writes after the worker completes.
                 while (Thread1.IsAlive) { }
                 while (Thread2.IsAlive) { }
                 while (Thread3.IsAlive) { }
@@ -332,9 +331,8 @@ namespace Duplicate_File_Lord.Classes
                     rgFiles11 = dir.GetFiles(fltr);
                     foreach (FileInfo fi in rgFiles11)
                     {
-                        // cntr is incremented from four threads without a lock, so while they run
-                        // it is only an approximate count.
-                        cntr++;
+                        // cntr is incremented from four threads, so each increment is atomic.
+                        Interlocked.Increment(ref cntr);
                         ScannedFileNames1.Add(fi.Name);
                         ScannedFileLength1.Add(fi.Length.ToString());
                         ScannedFileLastTime1.Add(fi.LastWriteTime.ToString());
@@ -386,7 +384,7 @@ namespace Duplicate_File_Lord.Classes
                     rgFiles22 = dir.GetFiles(fltr);
                     foreach (FileInfo fi in rgFiles22)
                     {
-                        cntr++;
+                        Interlocked.Increment(ref cntr);
                         ScannedFileNames2.Add(fi.Name);
                         ScannedFileLength2.Add(fi.Length.ToString());
                         ScannedFileLastTime2.Add(fi.LastWriteTime.ToString());
@@ -436,7 +434,7 @@ namespace Duplicate_File_Lord.Classes
                     rgFiles33 = dir.GetFiles(fltr);
                     foreach (FileInfo fi in rgFiles33)
                     {
-                        cntr++;
+                        Interlocked.Increment(ref cntr);
                         ScannedFileNames3.Add(fi.Name);
                         ScannedFileLength3.Add(fi.Length.ToString());
                         ScannedFileLastTime3.Add(fi.LastWriteTime.ToString());
@@ -486,7 +484,7 @@ namespace Duplicate_File_Lord.Classes
                     rgFiles44 = dir.GetFiles(fltr);
                     foreach (FileInfo fi in rgFiles44)
                     {
-                        cntr++;
+                        Interlocked.Increment(ref cntr);
                         ScannedFileNames4.Add(fi.Name);
                         ScannedFileLength4.Add(fi.Length.ToString());
                         ScannedFileLastTime4.Add(fi.LastWriteTime.ToString());
@@ -555,8 +553,8 @@ namespace Duplicate_File_Lord.Classes
         }
 
         /// <summary>
-        /// Runs when DoWork returns, including after a cancel. Threads from an unfinished batch may
-        /// still be writing at that point.
+        /// Runs when DoWork returns, including after a cancel, once the last batch's threads have
+        /// ended.
         /// </summary>
         public void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
