@@ -35,6 +35,7 @@ namespace Duplicate_File_Lord.Classes
 
         public void Start()
         {
+            completed = false;
             bw = new BackgroundWorker();
             bw.WorkerReportsProgress = true;
             bw.WorkerSupportsCancellation = true;

@@ -30,6 +30,7 @@ namespace Duplicate_File_Lord.Classes
 
         public void Start()
         {
+            completed = false;
             bw = new BackgroundWorker();
             bw.WorkerReportsProgress = true;
             bw.WorkerSupportsCancellation = true;
@@ -48,9 +49,9 @@ namespace Duplicate_File_Lord.Classes
             newVersion = null;
             url = "";
 
+            XmlTextReader reader = null;
             try
             {
-                XmlTextReader reader = null;
                 string temp = padUrl;
                 reader = new XmlTextReader(temp);
                 // Ignoring the DTD lets the feed be read without processing its declaration.
@@ -94,6 +95,11 @@ namespace Duplicate_File_Lord.Classes
             catch (Exception ex)
             {
                 log.AppendLog("BWUpDate/Update: " + ex.Message);
+            }
+            finally
+            {
+                // Closes the feed's stream too, whether the read succeeded or threw.
+                if (reader != null) reader.Close();
             }
         }
 
