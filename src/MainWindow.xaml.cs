@@ -159,6 +159,9 @@ namespace Duplicate_File_Lord
             }
             app.SerializeToXMLSingle(appdata, app.output);
 
+            // Takes the icon out of the tray, so none is left behind after the program ends.
+            ntfIcon.Dispose();
+
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -182,7 +185,12 @@ namespace Duplicate_File_Lord
                     appdata.startUp = true;
                     app.SerializeToXMLSingle(appdata, app.output);
                 }
-                else this.Close();
+                else
+                {
+                    // Nothing more is set up, so no tray icon is shown for a closed window.
+                    this.Close();
+                    return;
+                }
             }
             else
             {
@@ -916,6 +924,9 @@ namespace Duplicate_File_Lord
                             pbStatus.Value = 0;
 
                             lstBxFiles.ItemsSource = null;
+                            // A new list, so Check All cannot bring back deleted rows. The worker
+                            // keeps the old one until it stops.
+                            fldup = new List<FileDup>();
                             return;
                         }
 
@@ -944,6 +955,7 @@ namespace Duplicate_File_Lord
                     // After deleting, the list is emptied so it shows no paths that may no longer
                     // exist. A new scan is needed to see the current state.
                     lstBxFiles.ItemsSource = null;
+                    fldup = new List<FileDup>();
                     ADFL1Status = "Completed";
 
                     
@@ -1137,6 +1149,8 @@ namespace Duplicate_File_Lord
                 dUpdater.Stop();
                 return;
             }
+            // Stopped before the wait below pumps messages, so no tick starts a second check.
+            dUpdater.Stop();
 
             ADFL1Status = "Checking for Updates";
             EnableDisableControls(false);
@@ -1268,9 +1282,9 @@ namespace Duplicate_File_Lord
             FileDup fd = (FileDup)lstBxFiles.SelectedItem;
             string tt2 = fd.ADuplicate6FullName;
 
-            // Removing the file name from the full name leaves its folder path. Process.Start on a
-            // folder opens it in Explorer.
-            string tmp1 = tt2.Replace(fd.ADuplicate3Name, "");
+            // Cutting the file name off the end of the full name leaves its folder path.
+            // Process.Start on a folder opens it in Explorer.
+            string tmp1 = tt2.Substring(0, tt2.Length - fd.ADuplicate3Name.Length);
 
             // A left click opens the file with its associated program. A right click opens the
             // folder holding it.
