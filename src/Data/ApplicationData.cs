@@ -114,8 +114,6 @@ namespace Duplicate_File_Lord.Data
                 AppData dta;
                 dta = (AppData)xmlSerializer.Deserialize(reader);
 
-                reader.Close();
-
                 return dta;
             }
             catch (Exception ex)
@@ -125,7 +123,7 @@ namespace Duplicate_File_Lord.Data
             }
             finally
             {
-                // Also closed when the file cannot be parsed, so a later save can write it.
+                // Closed here whether or not the file parsed, so a later save can write it.
                 if (reader != null) reader.Close();
             }
         }
