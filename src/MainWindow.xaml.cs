@@ -714,9 +714,7 @@ namespace Duplicate_File_Lord
 
                     // Total size reported by the check worker, turned into readable text for the
                     // status bar.
-                    Methods C = new Methods();
-                    String size = C.FileSize(bw1.tmpsize);
-                    ADFL8Size = size;
+                    ADFL8Size = new Methods().FileSize(bw1.tmpsize);
                 }
 
                 pbStatus.Maximum = 100;
@@ -750,10 +748,10 @@ namespace Duplicate_File_Lord
                     string[] prev = tmpDups[0].ToString().Split('?');
                     fldup.Add(new FileDup
                     {
-                        ADuplicate3Name = prev[0].ToString(),
-                        ADuplicate4Length = prev[1].ToString(),
-                        ADuplicate5LastWrt = prev[2].ToString(),
-                        ADuplicate6FullName = prev[3].ToString(),
+                        ADuplicate3Name = prev[0],
+                        ADuplicate4Length = prev[1],
+                        ADuplicate5LastWrt = prev[2],
+                        ADuplicate6FullName = prev[3],
                         ADuplicate2Checkd = false,
                         ADuplicate1CLR = new SolidColorBrush(Colors.Black)
                     });
@@ -768,10 +766,10 @@ namespace Duplicate_File_Lord
 
                         fldup.Add(new FileDup
                         {
-                            ADuplicate3Name = curr[0].ToString(),
-                            ADuplicate4Length = curr[1].ToString(),
-                            ADuplicate5LastWrt = curr[2].ToString(),
-                            ADuplicate6FullName = curr[3].ToString(),
+                            ADuplicate3Name = curr[0],
+                            ADuplicate4Length = curr[1],
+                            ADuplicate5LastWrt = curr[2],
+                            ADuplicate6FullName = curr[3],
                             ADuplicate2Checkd = true,
                             ADuplicate1CLR = new SolidColorBrush(Colors.Red)
                         });
@@ -1095,7 +1093,7 @@ namespace Duplicate_File_Lord
                     // after 2 s shows 1500.
                     int durationSec = (ExecutionTime.Hours * 60 * 60) + (ExecutionTime.Minutes * 60) + ExecutionTime.Seconds;
 
-                    int fps = (int)tmpfiles / durationSec;
+                    int fps = tmpfiles / durationSec;
                     TxtBlChange(txtblFperS, fps.ToString());
                 }
                 catch { }
@@ -1110,7 +1108,7 @@ namespace Duplicate_File_Lord
 
                 int durationSec = (ExecutionTime.Hours * 60 * 60) + (ExecutionTime.Minutes * 60) + ExecutionTime.Seconds;
 
-                int fps = (int)tmpfiles / durationSec;
+                int fps = tmpfiles / durationSec;
                 TxtBlChange(txtblFperS, fps.ToString());
             }
             catch { }

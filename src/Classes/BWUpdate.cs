@@ -52,8 +52,7 @@ namespace Duplicate_File_Lord.Classes
             XmlTextReader reader = null;
             try
             {
-                string temp = padUrl;
-                reader = new XmlTextReader(temp);
+                reader = new XmlTextReader(padUrl);
                 // Ignoring the DTD lets the feed be read without processing its declaration.
                 reader.DtdProcessing = DtdProcessing.Ignore;
                 

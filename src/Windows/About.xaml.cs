@@ -15,7 +15,6 @@ namespace Duplicate_File_Lord.Windows
         public About()
         {
             InitializeComponent();
-            Classes.Methods meth = new Classes.Methods();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

@@ -85,7 +85,6 @@ namespace Duplicate_File_Lord.Windows
         public Message()
         {
             InitializeComponent();
-            Duplicate_File_Lord.Classes.Methods mthds = new Duplicate_File_Lord.Classes.Methods();
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
