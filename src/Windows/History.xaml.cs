@@ -10,8 +10,8 @@ namespace Duplicate_File_Lord.Windows
         public Data.AppData appdata = new Data.AppData();
         private Data.ApplicationData app = new Data.ApplicationData();
 
-        ArrayList oh = new ArrayList();
-        ArrayList df = new ArrayList();
+        ArrayList completedHistory = new ArrayList();
+        ArrayList deletedHistory = new ArrayList();
 
         public History()
         {
@@ -27,23 +27,23 @@ namespace Duplicate_File_Lord.Windows
         {
             // The history lists can be null when app.xml never stored them, so empty lists stand
             // in.
-            oh = appdata.CompletedHistory;
-            if (oh == null)
+            completedHistory = appdata.CompletedHistory;
+            if (completedHistory == null)
             {
-                oh = new ArrayList();
+                completedHistory = new ArrayList();
             }
 
-            df = appdata.DeletedHistory;
-            if (df == null)
+            deletedHistory = appdata.DeletedHistory;
+            if (deletedHistory == null)
             {
-                df = new ArrayList();
+                deletedHistory = new ArrayList();
             }
 
-            for (int i = 0; i <= oh.Count - 1; i++)
+            for (int i = 0; i <= completedHistory.Count - 1; i++)
             {
                 // Completed entries need six fields (name, filter, date, files, duplicates, time).
                 // A shorter entry throws IndexOutOfRangeException.
-                string[] x = oh[i].ToString().Split(new char[] { '?' });
+                string[] x = completedHistory[i].ToString().Split(new char[] { '?' });
 
                 TreeViewItem t1 = new TreeViewItem();
                 t1.Header = x[0];
@@ -71,11 +71,11 @@ namespace Duplicate_File_Lord.Windows
                 t1.Items.Add(t1e);
                 tvOperations.Items.Add(t1);
             }
-            for (int i = 0; i <= df.Count - 1; i++)
+            for (int i = 0; i <= deletedHistory.Count - 1; i++)
             {
                 // Deleted entries need five fields (name, length, last write time, full name,
                 // deletion date).
-                string[] x = df[i].ToString().Split(new char[] { '?' });
+                string[] x = deletedHistory[i].ToString().Split(new char[] { '?' });
 
                 TreeViewItem t1 = new TreeViewItem();
                 t1.Header = x[0];
@@ -103,10 +103,10 @@ namespace Duplicate_File_Lord.Windows
 
         private void btnClearOHistory_Click(object sender, RoutedEventArgs e)
         {
-            // oh refers to the same list as appdata.CompletedHistory, so clearing it also empties
-            // the settings before they are saved.
-            oh.Clear();
-            appdata.CompletedHistory = oh;
+            // completedHistory refers to the same list as appdata.CompletedHistory, so clearing it
+            // also empties the settings before they are saved.
+            completedHistory.Clear();
+            appdata.CompletedHistory = completedHistory;
             // Saves the whole AppData, so any other changes made to it in memory are written out
             // too.
             app.SerializeToXMLSingle(appdata, app.output);
@@ -115,8 +115,8 @@ namespace Duplicate_File_Lord.Windows
 
         private void btnClearDFHistory_Click(object sender, RoutedEventArgs e)
         {
-            df.Clear();
-            appdata.DeletedHistory = df;
+            deletedHistory.Clear();
+            appdata.DeletedHistory = deletedHistory;
             app.SerializeToXMLSingle(appdata, app.output);
             tvFiles.Items.Clear();
         }
