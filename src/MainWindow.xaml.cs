@@ -39,7 +39,7 @@ namespace Duplicate_File_Lord
         /// Thread that shows files per second. A new one is made for each pass and aborted when the
         /// pass ends.
         /// </summary>
-        System.Threading.Thread files;
+        System.Threading.Thread rateThread;
         /// <summary>
         /// Count of processed files, written by the UI loops and read by the rate thread.
         /// </summary>
@@ -80,7 +80,7 @@ namespace Duplicate_File_Lord
         /// True when the user asked for an update check, as opposed to the automatic check at
         /// startup.
         /// </summary>
-        bool updtr = false;
+        bool updateRequested = false;
 
         // tray icon
         System.Windows.Forms.NotifyIcon ntfIcon = new System.Windows.Forms.NotifyIcon();
@@ -592,12 +592,12 @@ namespace Duplicate_File_Lord
                 BWList bwl = new BWList();
                 bwl.Start(filter, tmpsize, f);
 
-                files = new Thread(new ThreadStart(ScannedFilesPerSec));
-                files.Name = "FPS";
+                rateThread = new Thread(new ThreadStart(ScannedFilesPerSec));
+                rateThread.Name = "FPS";
                 // The rate thread is started fresh for each pass, because the previous one is
                 // aborted when its pass ends.
-                files.SetApartmentState(ApartmentState.STA);
-                files.Start();
+                rateThread.SetApartmentState(ApartmentState.STA);
+                rateThread.Start();
 
 
 
@@ -613,7 +613,7 @@ namespace Duplicate_File_Lord
                     // cancel, then the stats reset. Nothing found so far is kept.
                     if (stop == true)
                     {
-                        files.Abort();
+                        rateThread.Abort();
                         bwl.bw.CancelAsync();
 
                         pbStatus.Maximum = 100;
@@ -648,7 +648,7 @@ namespace Duplicate_File_Lord
 
                 // The first pass is done, so its rate thread is ended before the second pass
                 // starts a new one.
-                files.Abort();
+                rateThread.Abort();
 
                 // SECOND PASS
 
@@ -672,19 +672,19 @@ namespace Duplicate_File_Lord
                 bw1.appdata = appdata;
                 bw1.Start();
 
-                files = new Thread(new ThreadStart(ScannedFilesPerSec));
-                files.Name = "FPS";
-                files.SetApartmentState(ApartmentState.STA);
-                files.Start();
+                rateThread = new Thread(new ThreadStart(ScannedFilesPerSec));
+                rateThread.Name = "FPS";
+                rateThread.SetApartmentState(ApartmentState.STA);
+                rateThread.Start();
 
                 do
                 {
                     if (pbStatus.Value == pbStatus.Maximum) pbStatus.Value = 0;
-                    pbStatus.Value = bw1.ffiles;
+                    pbStatus.Value = bw1.calculated;
 
                     if (stop == true)
                     {
-                        files.Abort();
+                        rateThread.Abort();
                         bw1.bw.CancelAsync();
 
                         pbStatus.Maximum = 100;
@@ -698,8 +698,8 @@ namespace Duplicate_File_Lord
                     // do not freeze window
                     DoEvents();
 
-                    ADFL3Calculated = bw1.ffiles.ToString();
-                    tmpfiles = bw1.ffiles;
+                    ADFL3Calculated = bw1.calculated.ToString();
+                    tmpfiles = bw1.calculated;
 
                     // Maximum is a double, so the division is not truncated. For example, 250 of
                     // 1000 gives 25, shown as "25.0%". 5 gives "05.0%".
@@ -714,14 +714,14 @@ namespace Duplicate_File_Lord
 
                     // Total size reported by the check worker, turned into readable text for the
                     // status bar.
-                    ADFL8Size = new Methods().FileSize(bw1.tmpsize);
+                    ADFL8Size = new Methods().FileSize(bw1.duplicatesSize);
                 }
 
                 pbStatus.Maximum = 100;
                 pbStatus.Value = 100;
                 ADFL6Persentance = "100%";
 
-                files.Abort();
+                rateThread.Abort();
 
                 #region NEW
                 // The list is rebuilt from the worker's groups, so results from a previous scan
@@ -814,14 +814,14 @@ namespace Duplicate_File_Lord
 
             if (pk1.DialogResult == true)
             {
-                if (!cmbxFolders.Items.Contains(pk1.SelectedImagePath))
+                if (!cmbxFolders.Items.Contains(pk1.SelectedFolderPath))
                 {
-                    HistoryFolders.Add(pk1.SelectedImagePath);
+                    HistoryFolders.Add(pk1.SelectedFolderPath);
 
                     appdata.HistoryFolders = HistoryFolders;
                     app.SerializeToXMLSingle(appdata, app.output);
 
-                    cmbxFolders.Items.Add(pk1.SelectedImagePath);
+                    cmbxFolders.Items.Add(pk1.SelectedFolderPath);
                     cmbxFolders.SelectedIndex = cmbxFolders.Items.Count - 1;
                 }
                 else
@@ -862,7 +862,7 @@ namespace Duplicate_File_Lord
 
         private void btnCheckUpdate_Click(object sender, RoutedEventArgs e)
         {
-            updtr = true;
+            updateRequested = true;
             dUpdater.Start();
         }
 
@@ -1075,7 +1075,7 @@ namespace Duplicate_File_Lord
             // The thread checks its own IsAlive, which stays true while it runs. The loop
             // therefore ends only through the stop flag or when the thread is aborted from the UI
             // side.
-            while (files.IsAlive)
+            while (rateThread.IsAlive)
             {
                 if (stop == true)
                 {
@@ -1140,9 +1140,9 @@ namespace Duplicate_File_Lord
 
         private void dispatcherUpdater_Tick(object sender, EventArgs e)
         {
-            // The timer first fires 2 s after load. It checks only if the user asked (updtr) or
-            // automatic updates are on; otherwise it stops without a check.
-            if (!updtr & !appdata.autoUpDate)
+            // The timer first fires 2 s after load. It checks only if the user asked
+            // (updateRequested) or automatic updates are on; otherwise it stops without a check.
+            if (!updateRequested & !appdata.autoUpDate)
             {
                 dUpdater.Stop();
                 return;
@@ -1195,7 +1195,7 @@ namespace Duplicate_File_Lord
                 }
                 // code to show messages only when update is requested => on startup is again code
                 // cancel to show updates found at startup
-                if (updtr)
+                if (updateRequested)
                 {
                     if (thisV.CompareTo(u.newVersion) > 0)
                         new MessageForm()
@@ -1220,8 +1220,8 @@ namespace Duplicate_File_Lord
                 }
             }
             dUpdater.Stop();
-            // updtr is reset so later timer ticks count as automatic checks again.
-            updtr = false;
+            // updateRequested is reset so later timer ticks count as automatic checks again.
+            updateRequested = false;
             EnableDisableControls(true);
             ADFL1Status = "Completed";
             CommandManager.InvalidateRequerySuggested();

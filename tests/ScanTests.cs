@@ -47,15 +47,15 @@ namespace Duplicate_File_Lord.Tests
             // Same name and length: the three a.txt; the two b.txt differ in length.
             BWCheck byName = Scan(new BWCheck(), root, true);
             Assert.Equal(new[] { new[] { a0, a1, a2 }.OrderBy(p => p).ToArray() }, Groups(byName.DuplicatesFileNames));
-            Assert.Equal(10, byName.tmpsize);
-            Assert.Equal("10 B", new Methods().FileSize(byName.tmpsize));
+            Assert.Equal(10, byName.duplicatesSize);
+            Assert.Equal("10 B", new Methods().FileSize(byName.duplicatesSize));
 
             // Names ignored: equal lengths group, whatever the names. Started again on the same
             // worker, the caller waits for this run, not the last one.
             BWCheck byLength = Scan(byName, root, false);
             Assert.Equal(new[] { new[] { a0, a1, a2 }.OrderBy(p => p).ToArray(), new[] { c, d }.OrderBy(p => p).ToArray() }.OrderBy(g => g[0]).ToArray(),
                 Groups(byLength.DuplicatesFileNames));
-            Assert.Equal(13, byLength.tmpsize);
+            Assert.Equal(13, byLength.duplicatesSize);
         }
 
         [Theory]
@@ -63,7 +63,7 @@ namespace Duplicate_File_Lord.Tests
         [InlineData(true, false, "0 1 2|3 5", 40)]
         [InlineData(false, true, "0 1 3|2 5", 50)]
         [InlineData(false, false, "0 1 2 3 5", 60)]
-        public void CompareRulesFollowLengthAndTimeChecks(bool lengthCheck, bool lastWriteTimeCheck, string groups, long tmpsize)
+        public void CompareRulesFollowLengthAndTimeChecks(bool lengthCheck, bool lastWriteTimeCheck, string groups, long duplicatesSize)
         {
             BWCheck check = new BWCheck();
             check.appdata = new AppData { filenameCheck = true, lengthCheck = lengthCheck, lastWriteTimeCheck = lastWriteTimeCheck };
@@ -88,7 +88,7 @@ namespace Duplicate_File_Lord.Tests
             check.CalculDups();
 
             Assert.Equal(groups, string.Join("|", Groups(check.DuplicatesFileNames).Select(g => string.Join(" ", g))));
-            Assert.Equal(tmpsize, check.tmpsize);
+            Assert.Equal(duplicatesSize, check.duplicatesSize);
         }
     }
 }

@@ -33,13 +33,13 @@ namespace Duplicate_File_Lord.Classes
         /// Index of the entry being examined. It serves as a progress counter while the worker
         /// runs.
         /// </summary>
-        public int ffiles;
+        public int calculated;
         public BackgroundWorker bw;
         /// <summary>
         /// Total bytes of the extra copies in each group. The first member of a group is not
         /// counted.
         /// </summary>
-        public long tmpsize = 0;
+        public long duplicatesSize = 0;
         public Data.AppData appdata = new Data.AppData();
         private Data.ApplicationData app = new Data.ApplicationData();
 
@@ -49,7 +49,7 @@ namespace Duplicate_File_Lord.Classes
         {
             // Reset here, because the sums below only ever add to it. completed is reset before
             // the worker runs, so a caller polling it does not see the previous run's result.
-            tmpsize = 0;
+            duplicatesSize = 0;
             completed = false;
 
             bw = new BackgroundWorker();
@@ -102,7 +102,7 @@ namespace Duplicate_File_Lord.Classes
                 finalFiles.Sort();
                 for (int i = 0; i <= finalFiles.Count - 1; i++)
                 {
-                    ffiles = i;
+                    calculated = i;
                     try
                     {
                         string[] x = finalFiles[i].ToString().Split(new char[] { '?' });
@@ -125,7 +125,7 @@ namespace Duplicate_File_Lord.Classes
                                         duplicatesFiles.Add(finalFiles[j].ToString());
                                         // The field is the length text, e.g. "2048" adds 2048
                                         // bytes.
-                                        tmpsize += long.Parse(y[1]);
+                                        duplicatesSize += long.Parse(y[1]);
                                         // Moves the outer loop past files already placed in this
                                         // group. After the outer loop's i++, the next unvisited
                                         // entry starts a new group.
@@ -137,7 +137,7 @@ namespace Duplicate_File_Lord.Classes
                                     if ((x[2] == y[2])) // equal time writes time
                                     {
                                         duplicatesFiles.Add(finalFiles[j].ToString());
-                                        tmpsize += long.Parse(y[1]);
+                                        duplicatesSize += long.Parse(y[1]);
                                         // Equal times need not be neighbours, so the match is moved
                                         // up behind the group. The files it passed stay unvisited
                                         // and start their own groups.
@@ -150,14 +150,14 @@ namespace Duplicate_File_Lord.Classes
                                     if ((x[1] == y[1])) // equal length
                                     {
                                         duplicatesFiles.Add(finalFiles[j].ToString());
-                                        tmpsize += long.Parse(y[1]);
+                                        duplicatesSize += long.Parse(y[1]);
                                         i = j;
                                     }
                                 }
                                 else if ((!lengthCheck) && (!lastWriteTimeCheck)) // No Check at all, just filenames
                                 {
                                     duplicatesFiles.Add(finalFiles[j].ToString());
-                                    tmpsize += long.Parse(y[1]);
+                                    duplicatesSize += long.Parse(y[1]);
                                     i = j;
                                 }
 
@@ -200,13 +200,13 @@ namespace Duplicate_File_Lord.Classes
         {
             try
             {
-                List<FileDup> camFilesCopy = new List<FileDup>();
+                List<FileDup> filesByLength = new List<FileDup>();
 
                 for (int i = 0; i <= ScannedFileLength.Count - 1; i++)
                 {
                     try
                     {
-                        camFilesCopy.Add
+                        filesByLength.Add
                         (
                             new FileDup
                             {
@@ -226,27 +226,27 @@ namespace Duplicate_File_Lord.Classes
 
                 // Grouping only compares neighbours, so equal lengths are grouped only where this
                 // sort places them next to each other.
-                camFilesCopy.Sort(new Cmp());
-                for (int i = 0; i <= camFilesCopy.Count - 1; i++)
+                filesByLength.Sort(new Cmp());
+                for (int i = 0; i <= filesByLength.Count - 1; i++)
                 {
-                    ffiles = i;
-                    FileDup cmpx = camFilesCopy[i];
+                    calculated = i;
+                    FileDup cmpx = filesByLength[i];
 
                     ArrayList duplicates = new ArrayList();
                     duplicates.Add(cmpx.ADuplicate3Name + "?" + cmpx.ADuplicate4Length + "?" + cmpx.ADuplicate5LastWrt + "?" + cmpx.ADuplicate6FullName);
 
-                    for (int j = i + 1; j <= camFilesCopy.Count - 1; j++)
+                    for (int j = i + 1; j <= filesByLength.Count - 1; j++)
                     {
-                        FileDup cmpy = camFilesCopy[j];
+                        FileDup cmpy = filesByLength[j];
                         if (cmpy.ADuplicate4Length == cmpx.ADuplicate4Length)
                         {
                             duplicates.Add(cmpy.ADuplicate3Name + "?" + cmpy.ADuplicate4Length + "?" + cmpy.ADuplicate5LastWrt + "?" + cmpy.ADuplicate6FullName);
-                            tmpsize += long.Parse(cmpy.ADuplicate4Length);
+                            duplicatesSize += long.Parse(cmpy.ADuplicate4Length);
                             i = j;
 
                             // The last entry ends the run, so the group is saved here instead of
                             // in the else branch.
-                            if (j == camFilesCopy.Count - 1)
+                            if (j == filesByLength.Count - 1)
                             {
                                 DuplicatesFileNames.Add(duplicates);
                             }
@@ -280,7 +280,7 @@ namespace Duplicate_File_Lord.Classes
             {
                 DuplicatesFileNames.Clear();
                 completed = false;
-                ffiles = 0;
+                calculated = 0;
 
                 if (bw.CancellationPending)
                 {

@@ -16,7 +16,7 @@ namespace Duplicate_File_Lord.Windows
         /// <summary>
         /// Full path of the selected folder.
         /// </summary>
-        public string SelectedImagePath = "";
+        public string SelectedFolderPath = "";
 
         public PKExplorer1()
         {
@@ -71,7 +71,7 @@ namespace Duplicate_File_Lord.Windows
             TreeViewItem item = tvFolders.SelectedItem as TreeViewItem;
             if (item != null)
             {
-                SelectedImagePath = item.Tag.ToString();
+                SelectedFolderPath = item.Tag.ToString();
             }
         }
 
