@@ -723,7 +723,6 @@ namespace Duplicate_File_Lord
 
                 rateThread.Abort();
 
-                #region NEW
                 // The list is rebuilt from the worker's groups, so results from a previous scan
                 // never mix in.
                 fldup.Clear();
@@ -779,7 +778,6 @@ namespace Duplicate_File_Lord
                 }
 
                 lstBxFiles.ItemsSource = fldup;
-                #endregion
 
                 ADFL4Found = cntr.ToString();
 
@@ -1278,11 +1276,11 @@ namespace Duplicate_File_Lord
             if (lstBxFiles.SelectedItem == null) return;
 
             FileDup fd = (FileDup)lstBxFiles.SelectedItem;
-            string tt2 = fd.ADuplicate6FullName;
+            string fullName = fd.ADuplicate6FullName;
 
             // Cutting the file name off the end of the full name leaves its folder path.
             // Process.Start on a folder opens it in Explorer.
-            string tmp1 = tt2.Substring(0, tt2.Length - fd.ADuplicate3Name.Length);
+            string folder = fullName.Substring(0, fullName.Length - fd.ADuplicate3Name.Length);
 
             // A left click opens the file with its associated program. A right click opens the
             // folder holding it.
@@ -1290,7 +1288,7 @@ namespace Duplicate_File_Lord
             {
                 try
                 {
-                    Process.Start(tt2);
+                    Process.Start(fullName);
                 }
                 catch (Exception ex)
                 {
@@ -1302,7 +1300,7 @@ namespace Duplicate_File_Lord
                 // opens the folder that holds the file
                 try
                 {
-                    Process.Start(tmp1);
+                    Process.Start(folder);
                 }
                 catch (Exception ex)
                 {

@@ -111,10 +111,7 @@ namespace Duplicate_File_Lord.Data
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(AppData));
                 reader = new StreamReader(outfile);
 
-                AppData dta;
-                dta = (AppData)xmlSerializer.Deserialize(reader);
-
-                return dta;
+                return (AppData)xmlSerializer.Deserialize(reader);
             }
             catch (Exception ex)
             {

@@ -41,8 +41,7 @@ namespace Duplicate_File_Lord.Windows
                 // The licence is read from Data\gpl.txt under the executable's folder. If the file
                 // is missing or can't be read, the error is logged and the text box keeps its
                 // existing content.
-                string strTXT = File.ReadAllText(System.Windows.Forms.Application.StartupPath + "\\Data\\gpl.txt");
-                textBox1.Text += strTXT;
+                textBox1.Text += File.ReadAllText(System.Windows.Forms.Application.StartupPath + "\\Data\\gpl.txt");
             }
             catch (Exception ex)
             {
